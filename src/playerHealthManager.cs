@@ -1,0 +1,64 @@
+using UnityEngine;
+
+public class playerHealthManager : MonoBehaviour {
+	public static playerHealthManager instance;
+	public GameObject playerHealthBar;
+	public float playerHealth = 100f;
+	public bool revu;
+	// Use this for initialization
+	void Start () {
+		instance = this;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+
+		// The bar is full width at 250 health, so a default of 100 fills it to 0.4.
+		playerHealthBar.transform.localScale = new Vector3 (playerHealth / 250, playerHealthBar.transform.localScale.y, playerHealthBar.transform.localScale.z); 
+
+	}
+	public void missionFailed()
+	{	if (!revu) {
+			GameManager.instance.RevivePanelActivation ();
+			revu = true;
+		}
+	}
+	public void OnCollisionEnter(Collision col)
+	{
+		
+		// Damage depends on the attack flag of the bull held in instance, not the one that
+		// collided.
+		if (col.transform.tag == "enemy" &&NavMeshSetForBoy.instance.enemyAttackBool==true) {
+
+			// Each hit takes 10; below 10 the player dies, so 100 health survives ten hits.
+			if (playerHealth >= 10) {
+				playerHealth = playerHealth - 10;
+				GameManager.instance.bloodFun ();
+			} else {
+				playerHealth = 0;
+
+				UnityStandardAssets.Characters.ThirdPerson.ThirdPersonUserControl.instance.playerDeath = true;
+
+				this.gameObject.GetComponent<Animator> ().Play ("Death");
+				Invoke ("missionFailed", 2f);
+				Debug.Log ("death");
+			}
+		}
+		if (col.transform.tag == "Wall") {
+			// Wall contact costs 1.75 and never triggers death directly, so health can go
+			// negative.
+			playerHealth = playerHealth - 1.75f;
+			GameManager.instance.bloodFun ();
+		}
+	}
+	public void DeathPlayer()
+	{
+		this.gameObject.GetComponent<Animator> ().Play ("Death");
+		this.gameObject.GetComponent<Rigidbody> ().constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionY |RigidbodyConstraints.FreezePositionZ|RigidbodyConstraints.FreezePositionX;
+
+	}
+	public void RESURECTION()
+	{
+		UnityStandardAssets.Characters.ThirdPerson.ThirdPersonUserControl.instance.playerDeath = false;
+	}
+}
