@@ -100,19 +100,17 @@ public class GameManager : MonoBehaviour {
 			DoubleSpeedCheck ();
 		}
 
-		raceTimeRemains -= Time.deltaTime;
+		raceTimeRemains = Mathf.Max (raceTimeRemains - Time.deltaTime, 0);
 
-		// Example: 125.6 s left gives minutes 2 and seconds RoundToInt(5.6) = 6; the seconds are
-		// not zero-padded and can show 60 just before a minute rolls over.
+		// Example: 125.6 s left gives minutes 2 and seconds Floor(5.6) = 5, shown as "2 : 05".
 		float minutes = Mathf.Floor (raceTimeRemains / 60);
-		float seconds = Mathf.RoundToInt(raceTimeRemains % 60);
+		float seconds = Mathf.Floor (raceTimeRemains % 60);
 
-		raceTime.text = "时间   " + minutes + " : " + seconds;
+		raceTime.text = "时间   " + minutes + " : " + seconds.ToString ("00");
 
 
-		// This keeps calling missionFailFun on every unpaused frame once time runs out; only the
-		// timeScale of 0 it sets stops the countdown.
-		if (raceTimeRemains <= 0)
+		// The open fail panel keeps the race from failing again on every later frame.
+		if (raceTimeRemains <= 0 && !failPanel.activeInHierarchy)
 			missionFailFun ();
 	}
 
@@ -126,7 +124,7 @@ public class GameManager : MonoBehaviour {
 	}
 	void FixedUpdate()
 	{
-		// Called every physics step so the coin label follows any change to TotalCoin made
+		// Called every physics step so the coin label follows any change to TotalCash made
 		// elsewhere.
 		UpdatingCoinsTxt ();
 	}
@@ -161,9 +159,9 @@ public class GameManager : MonoBehaviour {
 		failPanel.SetActive (true);
 		inGamePanel.SetActive (false);
 		PlayerPrefs.SetInt ("CompleteLevel", 0);
-		misComMissionReward.text = "0";
-		misComDoubleReward.text = "0";
-		missComTotalReward.text = PlayerPrefs.GetInt ("TotalCash").ToString ();
+		misFailMissionReward.text = "0";
+		misFailDoubleReward.text = "0";
+		missFailTotalReward.text = PlayerPrefs.GetInt ("TotalCash").ToString ();
 		Invoke ("ShowAdsAfterTime", 0.3f);
 		if (AnalyticsManager.instance) {
 			AnalyticsManager.instance.SendAnalyticsHit ("fail");
@@ -221,14 +219,14 @@ public class GameManager : MonoBehaviour {
 
 	public void NOSEnter()
 	{
-		// The first boost of a race is free; each later one costs 10 coins, and the balance must
-		// be above 10, so exactly 10 is refused.
+		// The first boost of a race is free; each later one costs 10 from the wallet, and a balance
+		// of exactly 10 pays for it.
 		if (countNosUse >= 2) {
-			int coin = PlayerPrefs.GetInt ("TotalCoin");
+			int coin = PlayerPrefs.GetInt ("TotalCash");
 
-			if (coin > 10) {
+			if (coin >= 10) {
 				coin -= 10;
-				PlayerPrefs.SetInt ("TotalCoin", coin);
+				PlayerPrefs.SetInt ("TotalCash", coin);
 				int myCoin = coin;
 				coinText.text = "" + myCoin;
 				CostTextAnimation.SetActive (true);
@@ -314,7 +312,7 @@ public class GameManager : MonoBehaviour {
 		once = false;
 	}
 	public void UpdatingCoinsTxt(){
-		int coin = PlayerPrefs.GetInt ("TotalCoin");
+		int coin = PlayerPrefs.GetInt ("TotalCash");
 		coinText.text = "" + coin;
 	}
 }

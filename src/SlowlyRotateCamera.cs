@@ -32,7 +32,6 @@ public class SlowlyRotateCamera : MonoBehaviour
 		{
 			// Get mouse origin
 			mouseOrigin = Input.mousePosition;
-			// Right drag sets isPanning, but nothing in this class moves the camera for it.
 			isPanning = true;
 		}
 		// Get the middle mouse button
@@ -68,6 +67,15 @@ public class SlowlyRotateCamera : MonoBehaviour
 
 			// Move camera
 			transform.Translate(move, Space.World);
+		}
+
+		// Move the camera in its own plane
+		if (isPanning)
+		{
+			Vector3 pos = Camera.main.ScreenToViewportPoint(Input.mousePosition - mouseOrigin);
+
+			Vector3 move = new Vector3(pos.x * panSpeed, pos.y * panSpeed, 0);
+			transform.Translate(move, Space.Self);
 		}
 	}
 }

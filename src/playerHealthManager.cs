@@ -13,8 +13,8 @@ public class playerHealthManager : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-		// The bar is full width at 250 health, so a default of 100 fills it to 0.4.
-		playerHealthBar.transform.localScale = new Vector3 (playerHealth / 250, playerHealthBar.transform.localScale.y, playerHealthBar.transform.localScale.z); 
+		// The bar is full width at the runner's 100 health.
+		playerHealthBar.transform.localScale = new Vector3 (playerHealth / 100, playerHealthBar.transform.localScale.y, playerHealthBar.transform.localScale.z); 
 
 	}
 	public void missionFailed()
@@ -26,12 +26,12 @@ public class playerHealthManager : MonoBehaviour {
 	public void OnCollisionEnter(Collision col)
 	{
 		
-		// Damage depends on the attack flag of the bull held in instance, not the one that
-		// collided.
-		if (col.transform.tag == "enemy" &&NavMeshSetForBoy.instance.enemyAttackBool==true) {
+		// Damage depends on the attack flag of the bull that collided.
+		if (col.transform.tag == "enemy" &&col.transform.GetComponent<NavMeshSetForBoy> ().enemyAttackBool==true) {
 
-			// Each hit takes 10; below 10 the player dies, so 100 health survives ten hits.
-			if (playerHealth >= 10) {
+			// Each hit takes 10; the hit that takes the last of the health kills, so 100 health
+			// survives nine hits.
+			if (playerHealth > 10) {
 				playerHealth = playerHealth - 10;
 				GameManager.instance.bloodFun ();
 			} else {

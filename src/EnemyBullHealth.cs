@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class EnemyBullHealth : MonoBehaviour {
+
+	public bool death;
+}
