@@ -8,7 +8,7 @@ using Xunit;
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
 /// <summary>One test a job of PLAN.md, played through the start's scenes with its commands.</summary>
-public class Jobs
+public class Jobs : System.IDisposable
 {
 	readonly StringWriter screen = new ();
 
@@ -18,6 +18,7 @@ public class Jobs
 		Engine.Out = screen;
 		Game.Start ();
 	}
+	public void Dispose () => File.Delete (PlayerPrefs.path);
 	void Save (string save)
 	{
 		File.WriteAllText (PlayerPrefs.path, save.Replace (' ', '\n'));
