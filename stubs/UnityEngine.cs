@@ -89,7 +89,7 @@ namespace UnityEngine
 		public string tag { get; set; } = "Untagged";
 		public readonly List<Component> components = new ();
 		public Transform transform { get; }
-		public bool activeSelf { get; private set; } = true;
+		public bool activeSelf { get; private set; }
 		public bool activeInHierarchy => activeSelf;
 		public GameObject (string name, bool active = true)
 		{
@@ -197,7 +197,7 @@ namespace UnityEngine
 	/// <summary>The screen is 1920 by 1080 pixels.</summary>
 	public class Camera : Behaviour
 	{
-		public static Camera main => Engine.Objects.Where (o => o.activeSelf && o.tag == "MainCamera").Select (o => o.GetComponent<Camera> ()).FirstOrDefault (c => c != null);
+		public static Camera main => GameObject.FindWithTag ("MainCamera")?.GetComponent<Camera> ();
 		public Vector3 ScreenToViewportPoint (Vector3 position) => new Vector3 (position.x / 1920, position.y / 1080, position.z);
 	}
 
