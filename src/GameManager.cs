@@ -214,6 +214,8 @@ public class GameManager : MonoBehaviour {
 		int level = PlayerPrefs.GetInt ("levelSelection");
 		level = level + 1;
 		PlayerPrefs.SetInt ("levelSelection", level);
+		// Rounds 22 to 24 get 70, 80 and 90 s, as in roundSelection; any other round gets 180 s.
+		PlayerPrefs.SetFloat ("RaceTime", level >= 22 && level <= 24 ? level * 10 - 150 : 180);
 		SceneManager.LoadScene (SceneManager.GetActiveScene ().name);
 	}
 

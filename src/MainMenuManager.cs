@@ -135,8 +135,9 @@ public class MainMenuManager : MonoBehaviour {
 		if (Selection == 1) {
 			panelEnable (5);
 		} else {
-			// The quick race always gets 240 s; the race scene must be next in build order after
-			// this one.
+			// The quick race always gets levelSelection 1 and 240 s; the race scene must be next in
+			// build order after this one.
+			PlayerPrefs.SetInt ("levelSelection", 1);
 			PlayerPrefs.SetFloat ("RaceTime", 240);
 			SceneManager.LoadScene (SceneManager.GetActiveScene ().buildIndex + 1);
 		}
@@ -228,7 +229,7 @@ public class MainMenuManager : MonoBehaviour {
 		// -5000 keeps the promotion panel away for a very long time, while closing sets -1 so it
 		// returns after a few runs.
 		PlayerPrefs.SetInt ("played" , -5000);
-		crossPormo.SetActive (true);
+		crossPormo.SetActive (false);
 	}
 	public void crossPromotionPanelClose()
 	{

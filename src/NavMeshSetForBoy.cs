@@ -33,9 +33,9 @@ public class NavMeshSetForBoy : MonoBehaviour {
 			float distanceBetweenP = Vector3.Distance (gameObject.transform.position, player.transform.position);
 			float distanceBetween = Vector3.Distance (gameObject.transform.position, target.transform.position);
 			GetComponent<NavMeshAgent> ().SetDestination (target.transform.position);
-			// Within 20 units of a waypoint it moves to the next one; running past the last entry
-			// of targetPoint throws.
-			if (distanceBetween <= 20 && onceFlagAttack == true) {
+			// Within 20 units of a waypoint it moves to the next one; at the last entry of
+			// targetPoint it keeps that one.
+			if (distanceBetween <= 20 && onceFlagAttack == true && currentPoint < targetPoint.Length) {
 				target = targetPoint[currentPoint++];
 			} else {
 				{

@@ -45,9 +45,8 @@ public class playerHealthManager : MonoBehaviour {
 			}
 		}
 		if (col.transform.tag == "Wall") {
-			// Wall contact costs 1.75 and never triggers death directly, so health can go
-			// negative.
-			playerHealth = playerHealth - 1.75f;
+			// Wall contact costs 1.75, down to no less than 0, and never triggers death directly.
+			playerHealth = Mathf.Max (playerHealth - 1.75f, 0);
 			GameManager.instance.bloodFun ();
 		}
 	}

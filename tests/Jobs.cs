@@ -212,7 +212,7 @@ public class Jobs : System.IDisposable
 		Assert.False (Of<EZCameraShake.CameraShaker> ("RaceCamera").enabled);
 		Do ("wait 1.25");
 		Assert.False (On ("TutorialImage"));
-		Do ("GameManager.OnMainMenu", "MainMenuManager.quickRaceBtnFun", "MainMenuManager.playSelectionMode");
+		Do ("GameManager.OnMainMenu", "MainMenuManager.play", "MainMenuManager.playSelectionMode");
 		Assert.Equal (new[] { "QuickFinish" }, Shown ("QuickFinish", "Round1Finish", "TutorialImage"));
 		Assert.Equal (2, Saved ("played"));
 	}
@@ -258,6 +258,9 @@ public class Jobs : System.IDisposable
 		Assert.Equal ("Run Attack", Of<Animator> ("Bull1").state);
 		Do ("wait 1");
 		Assert.False (bull.enemyAttackBool);
+		Do ("QuickFinish.SetActive false", "wait 110");
+		Assert.Same (O ("WayPoint12"), bull.target);
+		Assert.Empty (Lines ("IndexOutOfRange"));
 	}
 
 	[Fact]
@@ -367,9 +370,10 @@ public class Jobs : System.IDisposable
 		Assert.Equal (1, Time.timeScale);
 		Do ("GameManager.OnRestart");
 		Assert.Equal ((1, 2), (Engine.scene, Saved ("played")));
-		Do ("GameManager.OnNext");
+		Do ("GameManager.OnNext", "wait 0.02");
 		Assert.Equal (22, Saved ("levelSelection"));
 		Assert.True (On ("Round2Finish"));
+		Assert.Equal ("时间   1 : 09", Label ("TimeText"));
 		Do ("GameManager.OnMainMenu");
 		Assert.Equal (0, Engine.scene);
 	}
