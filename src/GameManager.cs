@@ -229,8 +229,7 @@ public class GameManager : MonoBehaviour {
 			if (coin >= 10) {
 				coin -= 10;
 				PlayerPrefs.SetInt ("TotalCash", coin);
-				int myCoin = coin;
-				coinText.text = "" + myCoin;
+				coinText.text = "" + coin;
 				CostTextAnimation.SetActive (true);
 			} else {
 				return;

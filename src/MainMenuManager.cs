@@ -159,7 +159,7 @@ public class MainMenuManager : MonoBehaviour {
 		} else if (roundNo == 23) {
 			PlayerPrefs.SetFloat ("RaceTime", 80);
 		} else if (roundNo == 24) {
-			PlayerPrefs.SetFloat	 ("RaceTime", 90);
+			PlayerPrefs.SetFloat ("RaceTime", 90);
 		}else {
 			PlayerPrefs.SetFloat ("RaceTime", 180);
 		}
