@@ -30,27 +30,25 @@ public class NavMeshSetForBoy : MonoBehaviour {
 	void Update () {
 		// Requires EnemyBullHealth, NavMeshAgent and Animator on the same object.
 		if (GetComponent<EnemyBullHealth> ().death == false) {
-			float distanceBetweenP = Vector3.Distance (gameObject.transform.position, player.transform.position);
-			float distanceBetween = Vector3.Distance (gameObject.transform.position, target.transform.position);
+			float distanceToPlayer = Vector3.Distance (gameObject.transform.position, player.transform.position);
+			float distanceToTarget = Vector3.Distance (gameObject.transform.position, target.transform.position);
 			GetComponent<NavMeshAgent> ().SetDestination (target.transform.position);
 			// Within 20 units of a waypoint it moves to the next one; at the last entry of
 			// targetPoint it keeps that one.
-			if (distanceBetween <= 20 && onceFlagAttack == true && currentPoint < targetPoint.Length) {
+			if (distanceToTarget <= 20 && onceFlagAttack == true && currentPoint < targetPoint.Length) {
 				target = targetPoint[currentPoint++];
 			} else {
-				{
-					// Applying speed every frame lets GameManager change it by writing the field.
-					GetComponent <NavMeshAgent> ().speed = speed;
-					// Within 2.5 units the bull attacks, which is what lets playerHealthManager
-					// take damage.
-					if (distanceBetweenP <= 2.5f) {
-						GetComponent<Animator> ().Play ("Run Attack");
-						enemyAttackBool = true;
-					} else {
-						GetComponent<Animator> ().Play ("Run");
-						gameObject.transform.LookAt (target.transform);
-						enemyAttackBool = false;
-					}
+				// Applying speed every frame lets GameManager change it by writing the field.
+				GetComponent <NavMeshAgent> ().speed = speed;
+				// Within 2.5 units the bull attacks, which is what lets playerHealthManager
+				// take damage.
+				if (distanceToPlayer <= 2.5f) {
+					GetComponent<Animator> ().Play ("Run Attack");
+					enemyAttackBool = true;
+				} else {
+					GetComponent<Animator> ().Play ("Run");
+					gameObject.transform.LookAt (target.transform);
+					enemyAttackBool = false;
 				}
 			}
 		}
