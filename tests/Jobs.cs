@@ -7,7 +7,7 @@ using Xunit;
 
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
-/// <summary>One test a job of PLAN.md, played through the start's scenes with its commands.</summary>
+/// <summary>One test a job of the game, played through the start's scenes with its commands.</summary>
 public class Jobs : System.IDisposable
 {
 	readonly StringWriter screen = new ();
